@@ -1,0 +1,221 @@
+// Stand-in for SQL Server: the stored procedures that the library calls, each doing its work in
+// SQL on an in-memory SQLite database built from schema.sql, with values bound as parameters.
+namespace SqlServerStandIn
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.IO;
+    using System.Linq;
+    using System.Reflection;
+    using System.Text.RegularExpressions;
+    using System.Xml.Linq;
+    using Microsoft.Data.Sqlite;
+
+    /// <summary>One procedure call: its parameters by name ("@" included) and the result sets it returns.</summary>
+    public class Call
+    {
+        public Dictionary<string, object> P = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        public List<ResultSet> Sets = new List<ResultSet>();
+
+        public int Int(string sName)
+        {
+            return Convert.ToInt32(P[sName], CultureInfo.InvariantCulture);
+        }
+
+        public string Text(string sName)
+        {
+            return Convert.ToString(P[sName], CultureInfo.InvariantCulture) ?? "";
+        }
+    }
+
+    /// <summary>Column names, column kinds (i int, d decimal, t datetime, s text) and rows.</summary>
+    public class ResultSet
+    {
+        public List<string> Names = new List<string>();
+        public List<char> Types = new List<char>();
+        public List<object[]> Rows = new List<object[]>();
+    }
+
+    public class Procedures
+    {
+        private readonly SqliteConnection db = new SqliteConnection("Data Source=:memory:");
+
+        public Procedures()
+        {
+            db.Open();
+            db.CreateFunction("datediff", (string sPart, object a, object b) => DateDiff(sPart, a, b));
+            Exec(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql")), new Dictionary<string, object>());
+        }
+
+        /// <summary>Runs the named procedure in a transaction and returns its return status.</summary>
+        public int Run(string sProcName, Call call)
+        {
+            MethodInfo proc = GetType().GetMethod(sProcName.Replace("dbo.", ""), BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase);
+            if (proc == null || !proc.Name.StartsWith("sp_"))
+                throw new InvalidOperationException("Could not find stored procedure '" + sProcName + "'.");
+            lock (db)
+            {
+                Exec("begin", call.P);
+                try
+                {
+                    int nStatus = (int) proc.Invoke(this, new object[] { call });
+                    Exec("commit", call.P);
+                    return nStatus;
+                }
+                catch
+                {
+                    Exec("rollback", call.P);
+                    throw;
+                }
+            }
+        }
+
+        /// <summary>Dates as SQL Server reads them with its default language: ISO, or month/day/year.</summary>
+        public static DateTime ParseDate(object value)
+        {
+            return DateTime.Parse(Convert.ToString(value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+        }
+
+        private static object DateDiff(string sPart, object a, object b)
+        {
+            if (!sPart.Equals("day", StringComparison.OrdinalIgnoreCase))
+                throw new NotSupportedException("datediff(" + sPart + ")");
+            if (a == null || b == null)
+                return null;
+            return (long) (ParseDate(b).Date - ParseDate(a).Date).TotalDays;
+        }
+
+        /// <summary>T-SQL that the callers send: datediff's date part is a keyword there, a string here.</summary>
+        private static string TSql(string sSql)
+        {
+            return Regex.Replace(sSql, @"datediff\s*\(\s*(\w+)\s*,", "datediff('$1',", RegexOptions.IgnoreCase);
+        }
+
+        private SqliteCommand Command(string sSql, IDictionary<string, object> p)
+        {
+            SqliteCommand command = db.CreateCommand();
+            command.CommandText = sSql;
+            foreach (KeyValuePair<string, object> pair in p)
+                command.Parameters.AddWithValue(pair.Key, pair.Value ?? DBNull.Value);
+            return command;
+        }
+
+        private int Exec(string sSql, IDictionary<string, object> p)
+        {
+            using (SqliteCommand command = Command(sSql, p))
+                return command.ExecuteNonQuery();
+        }
+
+        private long Scalar(string sSql, IDictionary<string, object> p)
+        {
+            using (SqliteCommand command = Command(sSql, p))
+                return Convert.ToInt64(command.ExecuteScalar() ?? 0L);
+        }
+
+        private ResultSet Query(string sSql, IDictionary<string, object> p)
+        {
+            ResultSet set = new ResultSet();
+            using (SqliteCommand command = Command(sSql, p))
+            using (SqliteDataReader reader = command.ExecuteReader())
+            {
+                bool bRow = reader.Read();
+                for (int i = 0; i < reader.FieldCount; i++)
+                {
+                    string sType = reader.GetDataTypeName(i).ToLowerInvariant();
+                    set.Names.Add(reader.GetName(i));
+                    set.Types.Add(sType.Contains("int") ? 'i' : sType.Contains("date") ? 't' : (sType.Contains("dec") || sType.Contains("num") || sType.Contains("real")) ? 'd' : 's');
+                }
+                for (; bRow; bRow = reader.Read())
+                {
+                    object[] row = new object[reader.FieldCount];
+                    reader.GetValues(row);
+                    set.Rows.Add(row);
+                }
+            }
+            return set;
+        }
+
+        /// <summary>Declared types of a table's columns, by column name.</summary>
+        private Dictionary<string, string> Columns(string sTable)
+        {
+            ResultSet info = Query("select name, type from pragma_table_info(@Table)", new Dictionary<string, object> { { "@Table", sTable } });
+            return info.Rows.ToDictionary(row => (string) row[0], row => ((string) row[1]).ToLowerInvariant(), StringComparer.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The element's attributes that name columns of the table, as parameter values.</summary>
+        private Dictionary<string, object> Values(string sTable, XElement element)
+        {
+            Dictionary<string, string> columns = Columns(sTable);
+            Dictionary<string, object> values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            foreach (XAttribute attribute in element.Attributes())
+            {
+                string sType;
+                if (columns.TryGetValue(attribute.Name.LocalName, out sType))
+                    values[attribute.Name.LocalName] = sType.Contains("date") ? (object) ParseDate(attribute.Value) : attribute.Value;
+            }
+            return values;
+        }
+
+        private long Insert(string sTable, Dictionary<string, object> values)
+        {
+            Exec("insert into " + sTable + "(" + string.Join(",", values.Keys) + ") values (" + string.Join(",", values.Keys.Select(k => "@" + k)) + ")", values);
+            return Scalar("select last_insert_rowid()", values);
+        }
+
+        private int Update(string sTable, string sKey, Dictionary<string, object> values)
+        {
+            string sSet = string.Join(",", values.Keys.Where(k => !k.Equals(sKey, StringComparison.OrdinalIgnoreCase)).Select(k => k + "=@" + k));
+            return sSet == "" ? 0 : Exec("update " + sTable + " set " + sSet + " where " + sKey + "=@" + sKey, values);
+        }
+
+        /// <summary>Result 1: PageNum (brought into range) and TotalNum; result 2: that page of sRows.</summary>
+        private void Page(Call call, string sCount, string sRows)
+        {
+            int nSize = Math.Max(1, call.Int("@PageSize"));
+            long nTotal = Scalar(sCount, call.P);
+            long nPage = Math.Max(1, Math.Min(call.Int("@PageNumber"), (nTotal + nSize - 1) / nSize));
+            call.P["@PageOffset"] = (nPage - 1) * nSize;
+            call.Sets.Add(Query("select @PageNum as PageNum, @TotalNum as TotalNum", new Dictionary<string, object> { { "@PageNum", nPage }, { "@TotalNum", nTotal } }));
+            call.Sets.Add(Query(sRows + " limit @PageSize offset @PageOffset", call.P));
+        }
+
+        private int sp_Objects_GetAll(Call call)
+        {
+            string sCondition = call.Text("@Condition").Trim(), sOrder = call.Text("@OrderBy").Trim();
+            string sSql = "select " + (call.Int("@Distinct") == 1 ? "distinct " : "") + call.Text("@SelectFields") + " from " + call.Text("@ObjectName")
+                + (sCondition == "" ? "" : " where " + TSql(sCondition)) + (sOrder == "" ? "" : " order by " + sOrder)
+                + (call.Int("@RsCount") > 0 ? " limit @RsCount" : "");
+            call.Sets.Add(Query(sSql, call.P));
+            return 0;
+        }
+
+        private int sp_Paging_Cursor(Call call)
+        {
+            string sFilter = call.Text("@Filter").Trim(), sGroup = call.Text("@Group").Trim(), sSort = call.Text("@Sort").Trim();
+            string sFrom = " from " + call.Text("@Tables") + (sFilter == "" ? "" : " where " + TSql(sFilter)) + (sGroup == "" ? "" : " group by " + sGroup);
+            Page(call, "select count(*) from (select " + call.Text("@Fields") + sFrom + ")", "select " + call.Text("@Fields") + sFrom + (sSort == "" ? "" : " order by " + sSort));
+            return 0;
+        }
+
+        private int sp_QuestionSheets_Insert(Call call)
+        {
+            Exec("insert into QuestionSheets(ProjectID,SheetSubject,Description,DefaultUsing,DateCreated,QuestionSheetType,SheetType,OrderNo,TotalPoint,Status,SystemOperateID,Creater,LastEditor,LastEditTime)"
+                + " values (@ProjectID,@SheetSubject,@Description,@DefaultUsing,@DateCreated,@QuestionSheetType,@SheetType,@OrderNo,@TotalPoint,@Status,@SystemOperateID,@Creater,@LastEditor,@LastEditTime)", call.P);
+            return (int) Scalar("select last_insert_rowid()", call.P);
+        }
+
+        private int sp_QuestionSheets_Update(Call call)
+        {
+            return Exec("update QuestionSheets set ProjectID=@ProjectID,SheetSubject=@SheetSubject,Description=@Description,DefaultUsing=@DefaultUsing,DateCreated=@DateCreated,"
+                + "QuestionSheetType=@QuestionSheetType,SheetType=@SheetType,OrderNo=@OrderNo,TotalPoint=@TotalPoint,Status=@Status,SystemOperateID=@SystemOperateID,"
+                + "Creater=@Creater,LastEditor=@LastEditor,LastEditTime=@LastEditTime where QuestionSheetID=@QuestionSheetID", call.P);
+        }
+
+        private int sp_QuestionSheets_Delete(Call call)
+        {
+            Exec("delete from QuestionSheetItems where QuestionSheetID=@QuestionSheetID", call.P);
+            return Exec("delete from QuestionSheets where QuestionSheetID=@QuestionSheetID", call.P);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Globalization;
+using CALDETEC.QuestionAPI;
+using SqlServerStandIn;
+using Xunit;
+
+namespace QuestionAPI.Tests {
+	/// <summary>
+	/// Starts the SQL Server stand-in in this process on a free port and points ConnectionString5,
+	/// which every DB class reads, at it. The dates that the code writes into its conditions follow
+	/// the current culture, and SQL Server's default language reads them as month/day/year.
+	/// </summary>
+	public class StandInFixture {
+		public StandInFixture() {
+			TdsServer rServer = new TdsServer(0);
+			Environment.SetEnvironmentVariable("ConnectionString5", "Data Source=127.0.0.1," + rServer.Port + ";User ID=sa;Password=stand-in");
+			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		}
+	}
+
+	[CollectionDefinition("stand-in")]
+	public class StandInCollection : ICollectionFixture<StandInFixture> {
+	}
+
+	/// <summary>What several tests make through the App classes.</summary>
+	internal static class Make {
+		public static QuestionSheetsDetail rSheet(int nProjectID, string sSubject) {
+			QuestionSheetsDetail rDetail = new QuestionSheetsDetail();
+			rDetail.nProjectID = nProjectID;
+			rDetail.sSheetSubject = sSubject;
+			rDetail.dtDateCreated = new DateTime(2026, 12, 1);
+			rDetail.nQuestionSheetType = 1;
+			rDetail.nStatus = 1;
+			rDetail.nQuestionSheetID = new QuestionSheetApp().nInsertDetail(rDetail);
+			return rDetail;
+		}
+	}
+}

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Xml.Linq;
 using CALDETEC.QuestionAPI;
 using SqlServerStandIn;
 using Xunit;
@@ -34,6 +35,15 @@ namespace QuestionAPI.Tests {
 			rDetail.nStatus = 1;
 			rDetail.nQuestionSheetID = new QuestionSheetApp().nInsertDetail(rDetail);
 			return rDetail;
+		}
+
+		/// <summary>Adds a question with its options (OrderNo 1, 2, ...) to the sheet; returns its QuestionID.</summary>
+		public static int nQuestion(int nQuestionSheetID, string sText, params string[] sOptions) {
+			XElement rXml = new XElement("Questions", new XAttribute("QuestionSheetID", nQuestionSheetID),
+				new XAttribute("QuestionText", sText), new XAttribute("QuestionType", 1));
+			for (int i = 0; i < sOptions.Length; i++)
+				rXml.Add(new XElement("AnswerOptions", new XAttribute("OptionText", sOptions[i]), new XAttribute("OrderNo", i + 1)));
+			return new QuestionsApp().nInsertQuestion(rXml.ToString());
 		}
 	}
 }

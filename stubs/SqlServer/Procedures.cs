@@ -217,5 +217,69 @@ namespace SqlServerStandIn
             Exec("delete from QuestionSheetItems where QuestionSheetID=@QuestionSheetID", call.P);
             return Exec("delete from QuestionSheets where QuestionSheetID=@QuestionSheetID", call.P);
         }
+
+        /// <summary>The question, its item placed last on the sheet, and its options; returns the new QuestionID.</summary>
+        private int sp_Questions_Insert(Call call)
+        {
+            XElement question = XElement.Parse(call.Text("@ParmeterXML"));
+            Dictionary<string, object> item = new Dictionary<string, object> { { "@QuestionSheetID", (string) question.Attribute("QuestionSheetID") } };
+            item["@QuestionID"] = Insert("Questions", Values("Questions", question));
+            Exec("insert into QuestionSheetItems(QuestionSheetID,QuestionID,OrderNo) select @QuestionSheetID,@QuestionID,"
+                + "coalesce(max(OrderNo),0)+1 from QuestionSheetItems where QuestionSheetID=@QuestionSheetID", item);
+            InsertOptions(question, item["@QuestionID"]);
+            return Convert.ToInt32(item["@QuestionID"]);
+        }
+
+        private void InsertOptions(XElement question, object nQuestionID)
+        {
+            foreach (XElement option in question.Elements("AnswerOptions"))
+            {
+                Dictionary<string, object> values = Values("AnswerOptions", option);
+                values["QuestionID"] = nQuestionID;
+                Insert("AnswerOptions", values);
+            }
+        }
+
+        /// <summary>The question's columns from the XML, its options replaced.</summary>
+        private int sp_Questions_Update(Call call)
+        {
+            XElement question = XElement.Parse(call.Text("@ParmeterXML"));
+            Dictionary<string, object> values = Values("Questions", question);
+            int nChanged = Update("Questions", "QuestionID", values);
+            Exec("delete from AnswerOptions where QuestionID=@QuestionID", values);
+            InsertOptions(question, values["QuestionID"]);
+            return nChanged;
+        }
+
+        /// <summary>The question's item on the sheet; the question and its options when no sheet holds it any more.</summary>
+        private int sp_Questions_Delete(Call call)
+        {
+            int nChanged = Exec("delete from QuestionSheetItems where QuestionID=@QuestionID and QuestionSheetID=@QuestionSheetID", call.P);
+            Exec("delete from AnswerOptions where QuestionID=@QuestionID and not exists (select 1 from QuestionSheetItems where QuestionID=@QuestionID);"
+                + "delete from Questions where QuestionID=@QuestionID and not exists (select 1 from QuestionSheetItems where QuestionID=@QuestionID)", call.P);
+            return nChanged;
+        }
+
+        /// <summary>The item at @MoveOrderNo goes to @AimOrderNo; the ones between shift by one towards its old place.</summary>
+        private int sp_QuestionSheets_MoveOrderNo(Call call)
+        {
+            return Exec("update QuestionSheetItems set OrderNo = case when OrderNo=@MoveOrderNo then @AimOrderNo when @MoveOrderNo<@AimOrderNo then OrderNo-1 else OrderNo+1 end"
+                + " where QuestionSheetID=@QuestionSheetID and OrderNo between min(@MoveOrderNo,@AimOrderNo) and max(@MoveOrderNo,@AimOrderNo)"
+                + " and exists (select 1 from QuestionSheetItems where QuestionSheetID=@QuestionSheetID and OrderNo=@MoveOrderNo)", call.P);
+        }
+
+        private int sp_CreateSheetQuestionRelation(Call call)
+        {
+            int nChanged = 0;
+            foreach (XElement option in XElement.Parse(call.Text("@ParameterXML")).Elements("AnswerOptions"))
+                nChanged += Update("AnswerOptions", "OptionID", Values("AnswerOptions", option));
+            return nChanged;
+        }
+
+        private int sp_QuestionSheetItems_MaxID(Call call)
+        {
+            call.Sets.Add(Query("select coalesce(max(ID),0) as MaxID from QuestionSheetItems where QuestionSheetID=@QuestionSheetID", call.P));
+            return 0;
+        }
     }
 }

@@ -281,5 +281,62 @@ namespace SqlServerStandIn
             call.Sets.Add(Query("select coalesce(max(ID),0) as MaxID from QuestionSheetItems where QuestionSheetID=@QuestionSheetID", call.P));
             return 0;
         }
+
+        /// <summary>
+        /// Inserts or updates the customer's answer sheet for the questionnaire and replaces its
+        /// selections for the questions the XML names; returns the AnswerSheetID.
+        /// </summary>
+        private int sp_AnswerSheets_bulk(Call call)
+        {
+            XElement sheet = XElement.Parse(call.Text("@ParameterXML"));
+            Dictionary<string, object> values = Values("AnswerSheets", sheet);
+            long nSheetID = Scalar("select coalesce(max(AnswerSheetID),0) from AnswerSheets where QuestionSheetID=@QuestionSheetID and CustomerID=@CustomerID", values);
+            if (nSheetID == 0)
+                nSheetID = Insert("AnswerSheets", values);
+            else
+            {
+                values["AnswerSheetID"] = nSheetID;
+                Update("AnswerSheets", "AnswerSheetID", values);
+            }
+            foreach (XElement select in sheet.Elements("AnswerSelects"))
+                Exec("delete from AnswerSelects where AnswerSheetID=@AnswerSheetID and AnswerQuestionID=@AnswerQuestionID",
+                    new Dictionary<string, object> { { "@AnswerSheetID", nSheetID }, { "@AnswerQuestionID", (string) select.Attribute("AnswerQuestionID") } });
+            foreach (XElement select in sheet.Elements("AnswerSelects"))
+            {
+                values = Values("AnswerSelects", select);
+                values["AnswerSheetID"] = nSheetID;
+                Insert("AnswerSelects", values);
+            }
+            return (int) nSheetID;
+        }
+
+        private int sp_AnswerSelects_clean_Proj(Call call)
+        {
+            return Exec("delete from AnswerSelects where AnswerSheetID=@AnswerSheetID and AnswerQuestionID=@QuestionID", call.P);
+        }
+
+        private int sp_AnswerSelects_getlist(Call call)
+        {
+            call.Sets.Add(Query("select s.* from AnswerSelects s join AnswerSheets a on a.AnswerSheetID=s.AnswerSheetID"
+                + " where a.QuestionSheetID=@QuestionSheetID and a.CustomerID=@CustomerID order by s.SelectsID", call.P));
+            return 0;
+        }
+
+        /// <summary>
+        /// For the questionnaires in @SheetsIDs: when @IsNew is 1 the customer's earlier answer
+        /// sheets go first; then the two given statements run as given. Returns how many answer
+        /// sheets the customer now has for them.
+        /// </summary>
+        private int sp_CustomerAnswerSheets_BatchInsert(Call call)
+        {
+            const string sListed = " CustomerID=@CustomerID and ','||replace(@SheetsIDs,' ','')||',' like '%,'||QuestionSheetID||',%'";
+            if (call.Int("@IsNew") == 1)
+                Exec("delete from AnswerSelects where AnswerSheetID in (select AnswerSheetID from AnswerSheets where" + sListed + ");"
+                    + "delete from AnswerSheets where" + sListed, call.P);
+            foreach (string sGiven in new[] { call.Text("@InsertSheetSql"), call.Text("@InsertItemSql") })
+                if (sGiven.Trim() != "")
+                    Exec(TSql(sGiven), call.P);
+            return (int) Scalar("select count(*) from AnswerSheets where" + sListed, call.P);
+        }
     }
 }

@@ -310,6 +310,47 @@ namespace SqlServerStandIn
             return (int) nSheetID;
         }
 
+        private int sp_QuestionSheets_StatInfo(Call call)
+        {
+            ResultSet set = Query("select (select count(*) from QuestionSheetItems where QuestionSheetID=@QuestionSheetID) as QuestionCount,"
+                + " (select count(distinct CustomerID) from AnswerSheets where QuestionSheetID=@QuestionSheetID) as CustomerCount", call.P);
+            call.Sets.Add(set);
+            call.P["@QuestionCount"] = set.Rows[0][0];
+            call.P["@CustomerCount"] = set.Rows[0][1];
+            return 0;
+        }
+
+        private int sp_QuestionSheetAndOptions_ForCall(Call call)
+        {
+            const string sSheets = " from vw_QuestionSheets where ProjectID=@ProjectID and QuestionSheetType=@QuestionSheetType";
+            call.Sets.Add(Query("select *" + sSheets + " order by OrderNo, QuestionSheetID", call.P));
+            call.Sets.Add(Query("select * from vw_AnswerOptions where QuestionSheetID in (select QuestionSheetID" + sSheets + ") order by QuestionSheetID, QuestionID, OrderNo", call.P));
+            return 0;
+        }
+
+        /// <summary>Paged: the project's questionnaires, with the customer's answer sheet where there is one.</summary>
+        private int sp_QuestionSheets_QueryCustomer(Call call)
+        {
+            Page(call, "select count(*) from QuestionSheets where ProjectID=@ProjectID",
+                "select q.*, a.AnswerSheetID, a.AnswerDate from vw_QuestionSheets q left join AnswerSheets a on a.QuestionSheetID=q.QuestionSheetID and a.CustomerID=@CustomerID"
+                + " where q.ProjectID=@ProjectID order by q.OrderNo, q.QuestionSheetID");
+            return 0;
+        }
+
+        /// <summary>
+        /// Per option of the questionnaire's questions: how many customers of the project and
+        /// develop type chose it on answer sheets dated from @StartDate to @EndDate (whole days).
+        /// </summary>
+        private int sp_Rpt_CustomerQuestionnaireAnalyze(Call call)
+        {
+            call.Sets.Add(Query("select q.QuestionID, q.QuestionText, o.OptionID, o.OptionText, (select count(distinct a.CustomerID) from AnswerSelects s"
+                + " join AnswerSheets a on a.AnswerSheetID=s.AnswerSheetID join Customers c on c.CustomerID=a.CustomerID"
+                + " where s.OptionID=o.OptionID and s.Checked=1 and a.QuestionSheetID=q.QuestionSheetID and c.ProjectID=@ProjectID and c.DevelopTypeID=@DevelopTypeID"
+                + " and datediff('day',@StartDate,a.AnswerDate)>=0 and datediff('day',a.AnswerDate,@EndDate)>=0) as CustomerCount"
+                + " from vw_Questions q join AnswerOptions o on o.QuestionID=q.QuestionID where q.QuestionSheetID=cast(@QuestionSheetID as int) order by q.OrderNo, o.OrderNo", call.P));
+            return 0;
+        }
+
         private int sp_AnswerSelects_clean_Proj(Call call)
         {
             return Exec("delete from AnswerSelects where AnswerSheetID=@AnswerSheetID and AnswerQuestionID=@QuestionID", call.P);

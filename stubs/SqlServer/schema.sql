@@ -34,6 +34,6 @@ create view vw_AnswerOptions as
   select o.*, i.QuestionSheetID from AnswerOptions o join QuestionSheetItems i on i.QuestionID = o.QuestionID;
 
 insert into Projects values (1, 'Spring campaign'), (2, 'Autumn campaign');
-insert into Customers values (1, 1, 1, 'Customer A'), (2, 1, 1, 'Customer B'), (3, 1, 2, 'Customer C'), (4, 2, 1, 'Customer D');
+insert into Customers values (1, 1, 1, 'Customer A'), (2, 1, 1, 'Customer B'), (3, 1, 2, 'Customer C'), (4, 2, 1, 'Customer D'), (5, 1, 1, 'Customer E');
 insert into QuestionSheetStatus values (0, 'Draft'), (1, 'Published'), (2, 'Closed');
 insert into QuestionSheetTypes values (1, 'Survey'), (2, 'Call');

@@ -15,19 +15,8 @@ namespace QuestionAPI.Tests {
 		public AnswerSheetsAppTests() {
 			nColour = Make.nQuestion(nSheet, "Colour?", "Red", "Blue");
 			nSize = Make.nQuestion(nSheet, "Size?", "S", "M", "L");
-			nColours = nOptionIDs(nColour);
-			nSizes = nOptionIDs(nSize);
-		}
-
-		private static int[] nOptionIDs(int nQuestionID) {
-			return new AnswerOptionsApp().dtGetAnswerOptionsByQuestionID(nQuestionID).Rows.Cast<DataRow>().Select(r => (int) r["OptionID"]).ToArray();
-		}
-
-		private string sAnswers(int nCustomerID, string sDate, params int[] nQuestionAndOption) {
-			string sXml = "<AnswerSheets QuestionSheetID=\"" + nSheet + "\" CustomerID=\"" + nCustomerID + "\" AnswerDate=\"" + sDate + "\">";
-			for (int i = 0; i < nQuestionAndOption.Length; i += 2)
-				sXml += "<AnswerSelects AnswerQuestionID=\"" + nQuestionAndOption[i] + "\" OptionID=\"" + nQuestionAndOption[i + 1] + "\" Checked=\"1\" OptionText=\"\" ObtainPoint=\"0\"/>";
-			return sXml + "</AnswerSheets>";
+			nColours = Make.nOptionIDs(nColour);
+			nSizes = Make.nOptionIDs(nSize);
 		}
 
 		private int[] nSelected(int nCustomerID) {
@@ -36,17 +25,17 @@ namespace QuestionAPI.Tests {
 
 		[Fact]
 		public void SavingAgainUpdatesTheSameSheetAndOnlyTheNamedQuestions() {
-			int nID = rApp.nInsert(sAnswers(1, "2026-12-01", nColour, nColours[0], nSize, nSizes[0], nSize, nSizes[1]));
+			int nID = rApp.nInsert(Make.sAnswers(nSheet, 1, "2026-12-01", nColour, nColours[0], nSize, nSizes[0], nSize, nSizes[1]));
 			Assert.True(nID > 0);
 
-			Assert.Equal(nID, rApp.nInsert(sAnswers(1, "2026-12-03", nSize, nSizes[2])));
+			Assert.Equal(nID, rApp.nInsert(Make.sAnswers(nSheet, 1, "2026-12-03", nSize, nSizes[2])));
 			Assert.Equal(new[] { nColours[0], nSizes[2] }, nSelected(1));
 			Assert.Equal(new DateTime(2026, 12, 3), rApp.rGetDetail(nSheet, 1).dtAnswerDate);
 		}
 
 		[Fact]
 		public void GetDetailReadsTheCustomersSheetOnly() {
-			int nID = rApp.nInsert(sAnswers(2, "2026-12-02", nColour, nColours[1]));
+			int nID = rApp.nInsert(Make.sAnswers(nSheet, 2, "2026-12-02", nColour, nColours[1]));
 
 			AnswerSheetsDetail rDetail = rApp.rGetDetail(nSheet, 2);
 			Assert.Equal((nID, nSheet, 2, new DateTime(2026, 12, 2)), (rDetail.nAnswerSheetID, rDetail.nQuestionSheetID, rDetail.nCustomerID, rDetail.dtAnswerDate));
@@ -55,8 +44,8 @@ namespace QuestionAPI.Tests {
 
 		[Fact]
 		public void SelectionsListTheCustomersAnswersToTheQuestionnaire() {
-			rApp.nInsert(sAnswers(1, "2026-12-01", nColour, nColours[1], nSize, nSizes[0]));
-			rApp.nInsert(sAnswers(2, "2026-12-01", nColour, nColours[0]));
+			rApp.nInsert(Make.sAnswers(nSheet, 1, "2026-12-01", nColour, nColours[1], nSize, nSizes[0]));
+			rApp.nInsert(Make.sAnswers(nSheet, 2, "2026-12-01", nColour, nColours[0]));
 
 			Assert.Equal(new[] { nColours[1], nSizes[0] }, nSelected(1));
 			Assert.Empty(new AnswerSelectsApp().dtAnswerSelectsGetList(nSheet, 3).Rows);
@@ -64,7 +53,7 @@ namespace QuestionAPI.Tests {
 
 		[Fact]
 		public void ClearAnswerRemovesOneQuestionsSelections() {
-			int nID = rApp.nInsert(sAnswers(1, "2026-12-01", nColour, nColours[0], nSize, nSizes[0], nSize, nSizes[2]));
+			int nID = rApp.nInsert(Make.sAnswers(nSheet, 1, "2026-12-01", nColour, nColours[0], nSize, nSizes[0], nSize, nSizes[2]));
 
 			Assert.Equal(2, rApp.nClearAnswer(nID, nSize));
 			Assert.Equal(new[] { nColours[0] }, nSelected(1));

@@ -25,8 +25,7 @@ namespace QuestionAPI.Tests {
 		}
 
 		private static void vAnswer(int nQuestionSheetID, int nCustomerID, string sDate, int nQuestionID, int nOptionID) {
-			new AnswerSheetsApp().nInsert("<AnswerSheets QuestionSheetID=\"" + nQuestionSheetID + "\" CustomerID=\"" + nCustomerID + "\" AnswerDate=\"" + sDate
-				+ "\"><AnswerSelects AnswerQuestionID=\"" + nQuestionID + "\" OptionID=\"" + nOptionID + "\" Checked=\"1\"/></AnswerSheets>");
+			new AnswerSheetsApp().nInsert(Make.sAnswers(nQuestionSheetID, nCustomerID, sDate, nQuestionID, nOptionID));
 		}
 
 		[Fact]
@@ -95,7 +94,7 @@ namespace QuestionAPI.Tests {
 		public void ReportCountsOnlyThatProjectsAndDevelopTypesCustomersInTheRange() {
 			int nID = Make.rSheet(1, "Report").nQuestionSheetID;
 			int nQuestion = Make.nQuestion(nID, "Again?", "Yes", "No");
-			int[] nOptions = new AnswerOptionsApp().dtGetAnswerOptionsByQuestionID(nQuestion).Rows.Cast<DataRow>().Select(r => (int) r["OptionID"]).ToArray();
+			int[] nOptions = Make.nOptionIDs(nQuestion);
 			vAnswer(nID, 1, "2026-12-05", nQuestion, nOptions[0]);
 			vAnswer(nID, 2, "2026-12-31T18:00:00", nQuestion, nOptions[0]);
 			vAnswer(nID, 5, "2026-11-30", nQuestion, nOptions[0]);

@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Linq;
 using System.Globalization;
 using System.Xml.Linq;
 using CALDETEC.QuestionAPI;
@@ -44,6 +46,18 @@ namespace QuestionAPI.Tests {
 			for (int i = 0; i < sOptions.Length; i++)
 				rXml.Add(new XElement("AnswerOptions", new XAttribute("OptionText", sOptions[i]), new XAttribute("OrderNo", i + 1)));
 			return new QuestionsApp().nInsertQuestion(rXml.ToString());
+		}
+
+		public static int[] nOptionIDs(int nQuestionID) {
+			return new AnswerOptionsApp().dtGetAnswerOptionsByQuestionID(nQuestionID).Rows.Cast<DataRow>().Select(r => (int) r["OptionID"]).ToArray();
+		}
+
+		/// <summary>A customer's answers: pairs of question and option.</summary>
+		public static string sAnswers(int nQuestionSheetID, int nCustomerID, string sDate, params int[] nQuestionAndOption) {
+			string sXml = "<AnswerSheets QuestionSheetID=\"" + nQuestionSheetID + "\" CustomerID=\"" + nCustomerID + "\" AnswerDate=\"" + sDate + "\">";
+			for (int i = 0; i < nQuestionAndOption.Length; i += 2)
+				sXml += "<AnswerSelects AnswerQuestionID=\"" + nQuestionAndOption[i] + "\" OptionID=\"" + nQuestionAndOption[i + 1] + "\" Checked=\"1\" OptionText=\"\" ObtainPoint=\"0\"/>";
+			return sXml + "</AnswerSheets>";
 		}
 	}
 }

@@ -1,6 +1,7 @@
 namespace System.Common
 {
     using System;
+    using System.Collections.Generic;
     using System.Data;
     using System.Data.SqlClient;
     using System.Reflection;
@@ -43,8 +44,9 @@ namespace System.Common
         }
 
         /// <summary>
-        /// Runs the procedure and returns a DataSet holding its result sets, the first named
-        /// sTableName and the next ones sTableName1, sTableName2 and so on.
+        /// Runs the procedure and returns a DataSet holding its result sets (nTableCount of them for
+        /// the callers here), the first named sTableName and the next ones sTableName1,
+        /// sTableName2 and so on.
         /// </summary>
         protected object RunProc(string sProcName, SqlParameter[] parameterValues, string sTableName, int nTableCount)
         {
@@ -106,7 +108,7 @@ namespace System.Common
         {
             Type rType = rDetail.GetType();
             string[,] sReflectField = (string[,]) rType.GetField("sReflectField").GetValue(null);
-            System.Collections.Generic.List<SqlParameter> parameters = new System.Collections.Generic.List<SqlParameter>();
+            List<SqlParameter> parameters = new List<SqlParameter>();
             for (int i = 0; i < sReflectField.GetLength(0); i++)
             {
                 string sTag = sReflectField[i, 2];

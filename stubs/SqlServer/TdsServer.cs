@@ -243,8 +243,7 @@ namespace SqlServerStandIn
                     bool bPositive = r.ReadByte() == 1;
                     byte[] magnitude = new byte[16];
                     r.Read(magnitude, 0, nLength - 1);
-                    decimal dlValue = new decimal(BitConverter.ToInt32(magnitude, 0), BitConverter.ToInt32(magnitude, 4), BitConverter.ToInt32(magnitude, 8), !bPositive, nScale);
-                    return dlValue;
+                    return new decimal(BitConverter.ToInt32(magnitude, 0), BitConverter.ToInt32(magnitude, 4), BitConverter.ToInt32(magnitude, 8), !bPositive, nScale);
                 }
                 case 0x23:
                 case 0x63:

@@ -73,6 +73,7 @@ namespace QuestionAPI.Tests {
 			Assert.Equal(new[] { nColours[0], nSizes[0] }, nSelected(3));
 			Assert.Equal(2, rApp.nBatchInsert("3", "1", sSheetSql, sItemSql, sIDs));
 			Assert.Equal(4, rApp.nBatchInsert("3", "0", sSheetSql, "", sIDs));
+			Assert.Throws<System.Data.SqlClient.SqlException>(() => rApp.nBatchInsert("3", "0", "insert into NoSuchTable values (1)", "", sIDs));
 		}
 	}
 }

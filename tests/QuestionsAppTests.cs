@@ -51,12 +51,17 @@ namespace QuestionAPI.Tests {
 		}
 
 		[Fact]
-		public void BlankOrMalformedSheetListsGiveNoRows() {
+		public void BlankOrMalformedSheetListsGiveNoQuestions() {
 			Make.nQuestion(Make.rSheet(1, "Q").nQuestionSheetID, "Any", "x");
-			foreach (string sList in new[] { " ", "1;delete from Questions", "1,,2" }) {
+			foreach (string sList in new[] { " ", "1;delete from Questions", "1,,2" })
 				Assert.Empty(rApp.dtGetQuestions(sList).Rows);
+		}
+
+		[Fact]
+		public void BlankOrMalformedSheetListsGiveNoOptions() {
+			Make.nQuestion(Make.rSheet(1, "Q").nQuestionSheetID, "Any", "x");
+			foreach (string sList in new[] { " ", "1;delete from AnswerOptions", "1,,2" })
 				Assert.Empty(rOptions.dtGetAnswerOptions(sList).Rows);
-			}
 		}
 
 		[Fact]

@@ -73,7 +73,7 @@ namespace System.Common
             }
             DataRow row = table.Rows[0];
             object rDetail = Activator.CreateInstance(rType);
-            string[,] sReflectField = (string[,]) rType.GetField("sReflectField").GetValue(null);
+            string[,] sReflectField = sGetReflectField(rType);
             for (int i = 0; i < sReflectField.GetLength(0); i++)
             {
                 string sColumn = sReflectField[i, 1];
@@ -107,7 +107,7 @@ namespace System.Common
         private SqlParameter[] DetailParameters(object rDetail, bool bWithKey)
         {
             Type rType = rDetail.GetType();
-            string[,] sReflectField = (string[,]) rType.GetField("sReflectField").GetValue(null);
+            string[,] sReflectField = sGetReflectField(rType);
             List<SqlParameter> parameters = new List<SqlParameter>();
             for (int i = 0; i < sReflectField.GetLength(0); i++)
             {
@@ -121,6 +121,11 @@ namespace System.Common
                 parameters.Add(parameter);
             }
             return parameters.ToArray();
+        }
+
+        private static string[,] sGetReflectField(Type rType)
+        {
+            return (string[,]) rType.GetField("sReflectField").GetValue(null);
         }
 
         private static SqlDbType sGetSqlDbType(string sType)

@@ -39,13 +39,15 @@ namespace SqlServerStandIn
 
     public class Procedures
     {
+        private static readonly Dictionary<string, object> NoValues = new Dictionary<string, object>();
         private readonly SqliteConnection db = new SqliteConnection("Data Source=:memory:");
+        private readonly Dictionary<string, Dictionary<string, string>> tableColumns = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
 
         public Procedures()
         {
             db.Open();
             db.CreateFunction("datediff", (string sPart, object a, object b) => DateDiff(sPart, a, b));
-            Exec(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql")), new Dictionary<string, object>());
+            Exec(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql")), NoValues);
         }
 
         /// <summary>Runs the named procedure in a transaction and returns its return status.</summary>
@@ -56,16 +58,16 @@ namespace SqlServerStandIn
                 throw new InvalidOperationException("Could not find stored procedure '" + sProcName + "'.");
             lock (db)
             {
-                Exec("begin", call.P);
+                Exec("begin", NoValues);
                 try
                 {
                     int nStatus = (int) proc.Invoke(this, new object[] { call });
-                    Exec("commit", call.P);
+                    Exec("commit", NoValues);
                     return nStatus;
                 }
                 catch
                 {
-                    Exec("rollback", call.P);
+                    Exec("rollback", NoValues);
                     throw;
                 }
             }
@@ -136,11 +138,16 @@ namespace SqlServerStandIn
             return set;
         }
 
-        /// <summary>Declared types of a table's columns, by column name.</summary>
+        /// <summary>Declared types of a table's columns, by column name, read once a table.</summary>
         private Dictionary<string, string> Columns(string sTable)
         {
-            ResultSet info = Query("select name, type from pragma_table_info(@Table)", new Dictionary<string, object> { { "@Table", sTable } });
-            return info.Rows.ToDictionary(row => (string) row[0], row => ((string) row[1]).ToLowerInvariant(), StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, string> columns;
+            if (!tableColumns.TryGetValue(sTable, out columns))
+            {
+                ResultSet info = Query("select name, type from pragma_table_info(@Table)", new Dictionary<string, object> { { "@Table", sTable } });
+                tableColumns[sTable] = columns = info.Rows.ToDictionary(row => (string) row[0], row => ((string) row[1]).ToLowerInvariant(), StringComparer.OrdinalIgnoreCase);
+            }
+            return columns;
         }
 
         /// <summary>The element's attributes that name columns of the table, as parameter values.</summary>

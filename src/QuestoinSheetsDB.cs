@@ -142,13 +142,14 @@ namespace CALDETEC.QuestionAPI
 
         /// <summary>
         /// Rebuilds an id list from its integer parts only. For example, "3, x,12" gives "3,12".
-        /// Null or empty input gives "", and an input with no valid part also gives "".
+        /// Null or empty input gives "-1", and so does an input with no valid part, so that the IN
+        /// clause stays valid and matches no project.
         /// </summary>
         private static string sSafeIdList(string sIdList)
         {
             if (string.IsNullOrEmpty(sIdList))
             {
-                return "";
+                return "-1";
             }
             List<string> ids = new List<string>();
             foreach (string sPart in sIdList.Split(','))
@@ -161,7 +162,7 @@ namespace CALDETEC.QuestionAPI
                     ids.Add(nID.ToString());
                 }
             }
-            return string.Join(",", ids.ToArray());
+            return ids.Count == 0 ? "-1" : string.Join(",", ids.ToArray());
         }
 
         /// <summary>

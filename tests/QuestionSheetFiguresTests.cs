@@ -41,6 +41,7 @@ namespace QuestionAPI.Tests {
 			Assert.Equal(new[] { nB }, nIDs(rApp.dtQuestionSheetPaging("301,302", dtStart, new DateTime(2026, 12, 14), -1, -1, ref rPager)));
 			Assert.Equal(new[] { nC }, nIDs(rApp.dtQuestionSheetPaging("301,302", dtStart, dtNone, 1, -1, ref rPager)));
 			Assert.Equal(new[] { nB }, nIDs(rApp.dtQuestionSheetPaging("301,302", dtStart, dtNone, -1, 2, ref rPager)));
+			Assert.Empty(rApp.dtQuestionSheetPaging("", dtStart, dtNone, -1, -1, ref rPager).Rows);
 
 			rPager = new PagerDetail { _nCurPageNum = 2, _nPageSize = 1 };
 			Assert.Equal(new[] { nC }, nIDs(rApp.dtQuestionSheetPaging("301,302", dtStart, dtNone, -1, -1, ref rPager)));

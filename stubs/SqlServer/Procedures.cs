@@ -88,9 +88,14 @@ namespace SqlServerStandIn
             return (long) (ParseDate(b).Date - ParseDate(a).Date).TotalDays;
         }
 
-        /// <summary>T-SQL that the callers send: datediff's date part is a keyword there, a string here.</summary>
+        /// <summary>
+        /// T-SQL that the callers send: datediff's date part is a keyword there, a string here; an
+        /// empty IN list is a syntax error there, and is refused here too.
+        /// </summary>
         private static string TSql(string sSql)
         {
+            if (Regex.IsMatch(sSql, @"\bin\s*\(\s*\)", RegexOptions.IgnoreCase))
+                throw new InvalidOperationException("Incorrect syntax near ')'.");
             return Regex.Replace(sSql, @"datediff\s*\(\s*(\w+)\s*,", "datediff('$1',", RegexOptions.IgnoreCase);
         }
 

@@ -10,7 +10,7 @@ namespace CALDETEC.QuestionAPI
         /// A column that is renamed or added must be changed both here and in the fields below, or
         /// the mapping stops matching.
         /// </summary>
-        public static string[,] sReflectField = new string[,] { { "nOptionID", "OptionID", "pk|int" }, { "nQuestionID", "QuestionID", "int" }, { "sOptionText", "OptionText", "nvarchar" }, { "nChecked", "Checked", "int" }, { "nRelationIndex", "RelationIndex", "int" }, { "sRelationValue", "RelationValue", "nvarchar" }, { "sOptionAbbrText", "OptionAbbrText", "nvarchar" }, { "nStatus", "Status", "int" }, { "dlRelationPoint", "dlRelationPoint", "decimal" }, { "nOrderNo", "OrderNo", "int" }, { "dlRangeMin", "RangeMin", "decimal" }, { "dlRangeMax", "RangeMax", "decimal" } };
+        public static string[,] sReflectField = new string[,] { { "nOptionID", "OptionID", "pk|int" }, { "nQuestionID", "QuestionID", "int" }, { "sOptionText", "OptionText", "nvarchar" }, { "nChecked", "Checked", "int" }, { "nRelationIndex", "RelationIndex", "int" }, { "sRelationValue", "RelationValue", "nvarchar" }, { "sOptionAbbrText", "OptionAbbrText", "nvarchar" }, { "nStatus", "Status", "int" }, { "dlRelationPoint", "RelationPoint", "decimal" }, { "nOrderNo", "OrderNo", "int" }, { "dlRangeMin", "RangeMin", "decimal" }, { "dlRangeMax", "RangeMax", "decimal" } };
         public decimal dlRangeMax = 0M;
         public decimal dlRangeMin = 0M;
         public decimal dlRelationPoint = 0M;

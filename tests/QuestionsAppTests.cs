@@ -139,6 +139,7 @@ namespace QuestionAPI.Tests {
 		public void DetailsMapTheirFieldsToTheColumnsTheViewsHold() {
 			Assert.Equal("QuestionID", new QuestionsDetail().sGetDataBaseField("nQuestionID"));
 			Assert.Equal("OrderNo", new AnswerOptionsDetail().sGetDataBaseField("nOrderNo"));
+			Assert.Equal("RelationPoint", new AnswerOptionsDetail().sGetDataBaseField("dlRelationPoint"));
 			Assert.Equal("ProjectName", new QuestionSheetsDetail().sGetDataBaseField("sProjectName"));
 			Assert.Equal("", new AnswerSheetsDetail().sGetDataBaseField("nNoSuchField"));
 		}

@@ -15,7 +15,7 @@ create table Questions (QuestionID integer primary key autoincrement, BusinessTy
 create table QuestionSheetItems (ID integer primary key autoincrement, QuestionSheetID int, QuestionID int, OrderNo int,
   Status int, IsNullFlag int, IsReferenced int);
 create table AnswerOptions (OptionID integer primary key autoincrement, QuestionID int, OptionText nvarchar(500), Checked int,
-  RelationIndex int, RelationValue nvarchar(500), OptionAbbrText nvarchar(200), Status int, dlRelationPoint decimal(18,2),
+  RelationIndex int, RelationValue nvarchar(500), OptionAbbrText nvarchar(200), Status int, RelationPoint decimal(18,2),
   OrderNo int, RangeMin decimal(18,2), RangeMax decimal(18,2));
 create table AnswerSheets (AnswerSheetID integer primary key autoincrement, QuestionSheetID int, ActivityID int,
   SheetSubject nvarchar(200), Description nvarchar(1000), AnswerDate datetime, CustomerID int, CustomerAnswerType int,

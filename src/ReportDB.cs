@@ -20,7 +20,7 @@ namespace CALDETEC.QuestionAPI
         /// </summary>
         public DataTable dtCustomerQuestionnaireAnalyze(int nProjectID, int nDevelopeTypeID, int nQuesionSheetID, DateTime dtStartDate, DateTime dtEndDate)
         {
-            SqlParameter[] parameterValues = new SqlParameter[] { new SqlParameter("@ProjectID", SqlDbType.Int), new SqlParameter("@DevelopTypeID", SqlDbType.Int), new SqlParameter("@StartDate", SqlDbType.DateTime), new SqlParameter("@EndDate", SqlDbType.NVarChar), new SqlParameter("@QuestionSheetID", SqlDbType.NVarChar) };
+            SqlParameter[] parameterValues = new SqlParameter[] { new SqlParameter("@ProjectID", SqlDbType.Int), new SqlParameter("@DevelopTypeID", SqlDbType.Int), new SqlParameter("@StartDate", SqlDbType.DateTime), new SqlParameter("@EndDate", SqlDbType.DateTime), new SqlParameter("@QuestionSheetID", SqlDbType.NVarChar) };
             parameterValues[0].Value = nProjectID;
             parameterValues[1].Value = nDevelopeTypeID;
             parameterValues[2].Value = dtStartDate;

@@ -5,6 +5,7 @@ namespace CALDETEC.QuestionAPI
     using System.Collections.Generic;
     using System.Data;
     using System.Data.SqlClient;
+    using System.Globalization;
 
     /// <summary>
     /// Data access for questionnaires, going through stored procedures on the connection chosen by
@@ -132,9 +133,9 @@ namespace CALDETEC.QuestionAPI
             string sTable = "vw_QuestionSheets";
             string sPK = "QuestionSheetID";
             string sFields = "*";
-            // ToShortDateString follows the current culture, so the date text given to SQL changes
-            // with the thread culture.
-            string sFilter = " ProjectID in(" + sSafeIdList(sProjectID) + ")  and datediff(day,DateCreated,'" + dtStartDate.ToShortDateString() + "') <= 0 and (datediff(day,'1900-1-1','" + dtEndDate.ToShortDateString() + "') = 0 or datediff(day,DateCreated,'" + dtEndDate.ToShortDateString() + "') >= 0) and (" + nQuestionSheetStatus.ToString() + "=-1 or Status=" + nQuestionSheetStatus.ToString() + ") and (" + nQuestionSheetType.ToString() + "=-1 or QuestionSheetType=" + nQuestionSheetType.ToString() + ")";
+            // The dates are written as yyyy-MM-dd in the invariant culture, so the date text given
+            // to SQL does not change with the thread culture.
+            string sFilter = " ProjectID in(" + sSafeIdList(sProjectID) + ")  and datediff(day,DateCreated,'" + dtStartDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "') <= 0 and (datediff(day,'1900-1-1','" + dtEndDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "') = 0 or datediff(day,DateCreated,'" + dtEndDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "') >= 0) and (" + nQuestionSheetStatus.ToString() + "=-1 or Status=" + nQuestionSheetStatus.ToString() + ") and (" + nQuestionSheetType.ToString() + "=-1 or QuestionSheetType=" + nQuestionSheetType.ToString() + ")";
             string sSort = "OrderNo asc";
             string sGroup = "";
             return this.dtGetPaging(sTable, sPK, sFields, sFilter, sSort, sGroup, ref rPager);

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Globalization;
 using System.Xml.Linq;
 using CALDETEC.QuestionAPI;
 using SqlServerStandIn;
@@ -10,15 +9,12 @@ using Xunit;
 namespace QuestionAPI.Tests {
 	/// <summary>
 	/// Starts the SQL Server stand-in in this process on a free port and points ConnectionString5,
-	/// which every DB class reads, at it. The dates that the code writes into its conditions follow
-	/// the current culture, and SQL Server's default language reads them as month/day/year.
+	/// which every DB class reads, at it.
 	/// </summary>
 	public class StandInFixture {
 		public StandInFixture() {
 			TdsServer rServer = new TdsServer(0);
 			Environment.SetEnvironmentVariable("ConnectionString5", "Data Source=127.0.0.1," + rServer.Port + ";User ID=sa;Password=stand-in");
-			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		}
 	}
 

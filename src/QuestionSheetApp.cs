@@ -12,50 +12,50 @@ namespace CALDETEC.QuestionAPI {
 		//　根据指定高速哦则件列出问卷列表
 		public DataTable dtQuestionSheetPaging(string sProjectID, DateTime dtStartDate, DateTime dtEndDate,
 			int nQuestionSheetStatus, int nQuestionSheetType, ref PagerDetail rPager) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.dtQuestionSheetPaging(sProjectID, dtStartDate, dtEndDate,
 				nQuestionSheetStatus, nQuestionSheetType, ref rPager);
 		}
 		//　根据项目ＩＤ　列出ＱｕｅｓｔｉｏｎＳｈｅｅｔｓ列表
 		public DataTable dtGetQuestionSheet(int nProjectID) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.dtGetQuestionSheet(nProjectID);
 		}
 
 		//　根据ＱｕｅｓｔｉｏｎＳｈｅｅｔＩＤ　列出某个详细ＱｕｅｓｔｉｏｎＳｈｅｅｔ
 		public QuestionSheetsDetail rGetQuestionSheet(int nQuestionSheetID) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.rGetQuestionSheet(nQuestionSheetID);
 		}
 		//根据ＱｕｅｓｔｉｏｎＳｈｅｅｔＩＤ列出某个问卷的静态信息
 		public int[] arrQuesitonSheetStaticInfo(int nQuestionSheetID) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.arrQuesitonSheetStaticInfo(nQuestionSheetID);
 		}
 		//　根据ＰｒｏｊｅｃｔＩＤ和ＱｕｅｓｔｉｏｎＳｈｅｅｔＴｙｐｅ　列出所有数据集（包含关联选项表）
 		public DataSet dsGetQuestionSheetAndOptions(int nProjectID, int nQuestionSheetType) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.dsGetQuestionSheetAndOptions(nProjectID, nQuestionSheetType);
 		}
 		//　根据指定条件，列出客户的相关问卷回答列表
 		public DataTable dtGetQuestionSheets(int nProjectID, int nCustomerID, ref PagerDetail rPager) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.dtGetQuestionSheets(nProjectID, nCustomerID, ref rPager);
 		}
 
 		//insert
 		public int nInsertDetail(QuestionSheetsDetail rDetail) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.nInsertDetail(rDetail);
 		}
 		//update
 		public int nUpdateDetail(QuestionSheetsDetail rDetail) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.nUpdateDetail(rDetail);
 		}
 		//delete
 		public int nDeleteDetail(int nQuestionSheetID) {
-			QuestoinSheetsDB rDB = new QuestoinSheetsDB();
+			QuestionSheetsDB rDB = new QuestionSheetsDB();
 			return rDB.nDeleteDetail(nQuestionSheetID);
 		}
 	}

@@ -11,9 +11,9 @@ namespace CALDETEC.QuestionAPI
     /// Data access for questionnaires, going through stored procedures on the connection chosen by
     /// the base constructor argument.
     /// </summary>
-    internal class QuestoinSheetsDB : DbBase
+    internal class QuestionSheetsDB : DbBase
     {
-        public QuestoinSheetsDB() : base(5)
+        public QuestionSheetsDB() : base(5)
         {
         }
 

@@ -39,8 +39,8 @@ namespace System.Common
         /// </summary>
         protected DataTable RunProc(string sProcName, SqlParameter[] parameterValues, string sTableName)
         {
-            DataSet set = (DataSet) this.RunProc(sProcName, parameterValues, sTableName, 1);
-            return set.Tables[sTableName];
+            DataSet ds = (DataSet) this.RunProc(sProcName, parameterValues, sTableName, 1);
+            return ds.Tables[sTableName];
         }
 
         /// <summary>
@@ -54,9 +54,9 @@ namespace System.Common
             using (SqlCommand command = this.CreateCommand(connection, sProcName, parameterValues))
             using (SqlDataAdapter adapter = new SqlDataAdapter(command))
             {
-                DataSet set = new DataSet();
-                adapter.Fill(set, sTableName);
-                return set;
+                DataSet ds = new DataSet();
+                adapter.Fill(ds, sTableName);
+                return ds;
             }
         }
 

@@ -34,19 +34,19 @@ namespace CALDETEC.QuestionAPI
             parameterValues[7].Value = rPager._nPageSize;
             // Both Tables[0] and Tables[1] are read below, so a procedure that returns fewer than
             // two result sets makes this method throw.
-            DataSet set = (DataSet) base.RunProc("sp_Paging_Cursor", parameterValues, "QuestionSheets", 2);
-            DataTable table = set.Tables[0];
-            DataTable table2 = set.Tables[1];
+            DataSet ds = (DataSet) base.RunProc("sp_Paging_Cursor", parameterValues, "QuestionSheets", 2);
+            DataTable dtPager = ds.Tables[0];
+            DataTable dtPage = ds.Tables[1];
             // When the first result set is empty, rPager keeps the values the caller passed in,
             // including a stale total.
-            if ((table != null) && (table.Rows.Count > 0))
+            if ((dtPager != null) && (dtPager.Rows.Count > 0))
             {
                 // The page number is written back from the server, so the caller sees the page
                 // that was actually returned rather than the one requested.
-                rPager._nCurPageNum = int.Parse(table.Rows[0]["PageNum"].ToString());
-                rPager._nTotalNum = int.Parse(table.Rows[0]["TotalNum"].ToString());
+                rPager._nCurPageNum = int.Parse(dtPager.Rows[0]["PageNum"].ToString());
+                rPager._nTotalNum = int.Parse(dtPager.Rows[0]["TotalNum"].ToString());
             }
-            return table2;
+            return dtPage;
         }
 
         /// <summary>
@@ -61,15 +61,15 @@ namespace CALDETEC.QuestionAPI
             // below, not from these parameters.
             parameterValues[1].Direction = ParameterDirection.Output;
             parameterValues[2].Direction = ParameterDirection.Output;
-            int[] numArray = new int[] { 0, 0 };
+            int[] arrStaticInfo = new int[] { 0, 0 };
             DataTable table = base.RunProc("sp_QuestionSheets_StatInfo", parameterValues, "StaticInfo");
             if ((table != null) && (table.Rows.Count > 0))
             {
                 // int.Parse throws if the column is NULL, because its text is then empty.
-                numArray[0] = int.Parse(table.Rows[0]["QuestionCount"].ToString());
-                numArray[1] = int.Parse(table.Rows[0]["CustomerCount"].ToString());
+                arrStaticInfo[0] = int.Parse(table.Rows[0]["QuestionCount"].ToString());
+                arrStaticInfo[1] = int.Parse(table.Rows[0]["CustomerCount"].ToString());
             }
-            return numArray;
+            return arrStaticInfo;
         }
 
         /// <summary>
@@ -112,15 +112,15 @@ namespace CALDETEC.QuestionAPI
             parameterValues[1].Value = nCustomerID;
             parameterValues[2].Value = rPager._nCurPageNum;
             parameterValues[3].Value = rPager._nPageSize;
-            DataSet set = (DataSet) base.RunProc("sp_QuestionSheets_QueryCustomer", parameterValues, "QuestionSheet", 2);
-            DataTable table = set.Tables[0];
-            DataTable table2 = set.Tables[1];
-            if ((table != null) && (table.Rows.Count > 0))
+            DataSet ds = (DataSet) base.RunProc("sp_QuestionSheets_QueryCustomer", parameterValues, "QuestionSheet", 2);
+            DataTable dtPager = ds.Tables[0];
+            DataTable dtPage = ds.Tables[1];
+            if ((dtPager != null) && (dtPager.Rows.Count > 0))
             {
-                rPager._nCurPageNum = int.Parse(table.Rows[0]["PageNum"].ToString());
-                rPager._nTotalNum = int.Parse(table.Rows[0]["TotalNum"].ToString());
+                rPager._nCurPageNum = int.Parse(dtPager.Rows[0]["PageNum"].ToString());
+                rPager._nTotalNum = int.Parse(dtPager.Rows[0]["TotalNum"].ToString());
             }
-            return table2;
+            return dtPage;
         }
 
         /// <summary>

@@ -39,16 +39,16 @@ namespace CALDETEC.QuestionAPI {
 			// The trailing 2 requests a DataSet holding two result tables: table 0 holds the
 			// paging totals and table 1 holds the rows.
 			DataSet ds =(DataSet) RunProc("sp_Paging_Cursor", parPagers,"CustomerEvent",2);
-			DataTable dt1=ds.Tables[0];
-			DataTable dt2=ds.Tables[1];
+			DataTable dtPager=ds.Tables[0];
+			DataTable dtPage=ds.Tables[1];
 			// When the totals table is empty, rPager keeps the values the caller sent in.
-			if(dt1 != null && dt1.Rows.Count > 0) {
+			if(dtPager != null && dtPager.Rows.Count > 0) {
 				// The procedure may return a different page number from the one requested, so the
 				// value it reports replaces the caller's value.
-				rPager._nCurPageNum = int.Parse(dt1.Rows[0]["PageNum"].ToString()); 
-				rPager._nTotalNum = int.Parse(dt1.Rows[0]["TotalNum"].ToString()); 
+				rPager._nCurPageNum = int.Parse(dtPager.Rows[0]["PageNum"].ToString()); 
+				rPager._nTotalNum = int.Parse(dtPager.Rows[0]["TotalNum"].ToString()); 
 			}
-			return dt2;
+			return dtPage;
 		}
 		//得到问题列表
 		public DataTable dtQuestionsPaging(int nQuestionSheetID, ref PagerDetail rPager) {

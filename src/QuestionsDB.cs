@@ -128,22 +128,22 @@ namespace CALDETEC.QuestionAPI {
 			return null;
 		}
 		//　插入
-		public int nInsertQuestion(string sParmeterXML) {
+		public int nInsertQuestion(string sParameterXML) {
 			int nReturnValue =0;
 			SqlParameter[] parPagers = new SqlParameter[1];
 			// The parameter name is spelled @ParmeterXML here, unlike @ParameterXML elsewhere, and
 			// it must match the name the procedure declares.
 			parPagers[0] = new SqlParameter("@ParmeterXML", SqlDbType.Text);
-			parPagers[0].Value = sParmeterXML;
+			parPagers[0].Value = sParameterXML;
 			nReturnValue = RunProc("sp_Questions_Insert", parPagers);
 			return nReturnValue;
 		}
 		//　编辑
-		public int nUpdateQuestion(string sParmeterXML) {
+		public int nUpdateQuestion(string sParameterXML) {
 			int nReturnValue =0;
 			SqlParameter[] parPagers = new SqlParameter[1];
 			parPagers[0] = new SqlParameter("@ParmeterXML", SqlDbType.Text);
-			parPagers[0].Value = sParmeterXML;
+			parPagers[0].Value = sParameterXML;
 			nReturnValue = RunProc("sp_Questions_Update", parPagers);
 			return nReturnValue;
 		}

@@ -56,7 +56,7 @@ namespace CALDETEC.QuestionAPI {
 			paras[1] = new SqlParameter("@SelectFields",SqlDbType.NVarChar);
 			paras[1].Value="*";
 			paras[2] = new SqlParameter("@Condition", SqlDbType.NVarChar);
-			paras[2].Value = " QuestionSheetID in(" + sQuestionSheetID.ToString()+")";
+			paras[2].Value = " QuestionSheetID in(" + sQuestionSheetID+")";
 			paras[3] = new SqlParameter("@OrderBy", SqlDbType.NVarChar);
 			paras[3].Value = "OrderNo asc";
 			paras[4] = new SqlParameter("@Distinct", SqlDbType.Int);

@@ -116,7 +116,7 @@ namespace System.Common
                 {
                     continue;
                 }
-                SqlParameter parameter = new SqlParameter("@" + sReflectField[i, 1], sGetSqlDbType(sTag.Substring(sTag.IndexOf('|') + 1)));
+                SqlParameter parameter = new SqlParameter("@" + sReflectField[i, 1], GetSqlDbType(sTag.Substring(sTag.IndexOf('|') + 1)));
                 parameter.Value = rType.GetField(sReflectField[i, 0]).GetValue(rDetail);
                 parameters.Add(parameter);
             }
@@ -128,7 +128,7 @@ namespace System.Common
             return (string[,]) rType.GetField("sReflectField").GetValue(null);
         }
 
-        private static SqlDbType sGetSqlDbType(string sType)
+        private static SqlDbType GetSqlDbType(string sType)
         {
             switch (sType)
             {
